@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class PlayerTest : MonoBehaviour {
+
+	[SerializeField] private Animator _animator;
+	[SerializeField] private Rigidbody2D _rigidBody;
+	[SerializeField]
+	private float _jumpForce;
+
+	void Start () {
+		
+	}
+	
+	void Update () {
+		// GetKey is true every frame Space is held, so each held frame schedules another jump 0.2
+		// s later.
+		if (Input.GetKey(KeyCode.Space) || Input.GetMouseButtonDown(0))
+		{
+			Utilities.RunLater(
+				() => { Jump(); }
+			, 0.2f, this);
+
+			_animator.SetTrigger("JumpTrigger");
+		}
+
+	}
+
+	private void Jump()
+	{
+		_rigidBody.velocity = new Vector2(_rigidBody.velocity.x, _jumpForce);
+
+	}
+}
