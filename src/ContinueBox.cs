@@ -94,6 +94,12 @@ public class ContinueBox : MonoBehaviour
 
     private void StartCountdown()
     {
+        if (counter < 0)
+        {
+            Hide();
+            return;
+        }
+
         lblCountdown.text = counter.ToString();
         counter--;
 

@@ -68,6 +68,7 @@ public class GameController : AutoSingletonManager<GameController>
     public void StartPlaying()
     {
         Debug.Log("Game Started Playing!");
+        _ball.GetComponent<PlayerController>().IsGameStarted = true;
         OnStartPlaying.Invoke();
     }
 

@@ -98,6 +98,7 @@ public class PlayerController : MonoBehaviour
 	{
 		if (Input.GetKeyUp(KeyCode.D))
 		{
+			ToggleImmortality();
 		}
 
 		if (IsGameStarted)

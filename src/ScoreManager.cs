@@ -30,6 +30,7 @@ public class ScoreManager : MonoBehaviour {
     {
         if (collision.gameObject.tag == "Stick")
         {
+            OnAddScore();
         }
             
     }
