@@ -34,8 +34,16 @@ static void Run(string[] words)
     switch (words[0])
     {
         case "send":
-            object arg = words.Length > 3 ? (Scene.Assets.TryGetValue(words[3], out var asset) ? asset : words[3]) : null;
-            Named(words[1]).SendMessage(words[2], arg);
+            if (Scene.Assets.TryGetValue(words[1], out var target))
+            {
+                var method = target.GetType().GetMethod(words[2]) ?? throw new ArgumentException("No method " + words[2] + " on " + words[1]);
+                method.Invoke(target, words.Length > 3 ? new[] { Convert.ChangeType(words[3], method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) } : null);
+            }
+            else
+            {
+                object arg = words.Length > 3 ? (Scene.Assets.TryGetValue(words[3], out var asset) ? asset : words[3]) : null;
+                Named(words[1]).SendMessage(words[2], arg);
+            }
             Engine.Frame();
             break;
         case "key":

@@ -368,7 +368,7 @@ namespace UnityEngine
         /// <summary>Empties the scene and restores time, input and the services, ready to build another scene.</summary>
         public static void Reset()
         {
-            GameObject.all.Clear();
+            foreach (var go in GameObject.all.ToArray()) MarkDestroyed(go);
             pendingDestroys.Clear();
             Loading = true;
             Time.time = 0f;

@@ -4,53 +4,33 @@ using UnityEngine;
 
 namespace RoboRyanTron.Unite2017.Variables
 {
-    public class FloatVariable : ScriptableObject
+    public class Variable<T> : ScriptableObject
     {
-        public float Value;
+        public T Value;
 
-        public void SetValue(float value)
+        public void SetValue(T value)
         {
             Value = value;
         }
+    }
 
+    public class FloatVariable : Variable<float>
+    {
         public void ApplyChange(float amount)
         {
             Value += amount;
         }
     }
 
-    public class IntVariable : ScriptableObject
+    public class IntVariable : Variable<int>
     {
-        public int Value;
-
-        public void SetValue(int value)
-        {
-            Value = value;
-        }
-
         public void ApplyChange(int amount)
         {
             Value += amount;
         }
     }
 
-    public class BoolVariable : ScriptableObject
-    {
-        public bool Value;
+    public class BoolVariable : Variable<bool> { }
 
-        public void SetValue(bool value)
-        {
-            Value = value;
-        }
-    }
-
-    public class StringVariable : ScriptableObject
-    {
-        public string Value;
-
-        public void SetValue(string value)
-        {
-            Value = value;
-        }
-    }
+    public class StringVariable : Variable<string> { }
 }
