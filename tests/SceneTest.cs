@@ -25,10 +25,10 @@ public abstract class SceneTest
         Engine.Frame();
     }
 
-    /// <summary>Starts the scene, clicks Start and returns the new ball.</summary>
+    /// <summary>Starts the scene unless it runs already, clicks Start and returns the new ball.</summary>
     protected static GameObject StartRun()
     {
-        Start();
+        if (Engine.Loading) Start();
         Get<StartBox>("StartBox").StartButton_OnClick();
         Engine.Frame();
         return Obj("Ball(Clone)");
