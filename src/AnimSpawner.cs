@@ -8,7 +8,7 @@ public class AnimSpawner : MonoBehaviour {
 	[SerializeField] private bool _destroyOnFinished;
 
 	/// <summary>
-	/// Only the latest spawn is tracked, so spawning again repoints both fields.
+	/// Only the latest spawn is kept in these fields; each coroutine is handed its own spawn.
 	/// </summary>
 	private GameObject _spawnedAnimObject;
 	private Animation _spawnedAnim;
@@ -22,17 +22,17 @@ public class AnimSpawner : MonoBehaviour {
 		_spawnedAnim = _spawnedAnimObject.GetComponent<Animation>();
 		if(_destroyOnFinished)
 		{
-			StartCoroutine(DestroyObjectOnFinished());
+			StartCoroutine(DestroyObjectOnFinished(_spawnedAnimObject, _spawnedAnim));
 		}
 		
 	}
 
-	IEnumerator DestroyObjectOnFinished()
+	IEnumerator DestroyObjectOnFinished(GameObject spawnedAnimObject, Animation spawnedAnim)
 	{
 		// If the animation loops, this never ends and the object is never destroyed.
-		yield return new WaitUntil(() => !_spawnedAnim.isPlaying);
+		yield return new WaitUntil(() => !spawnedAnim.isPlaying);
 		Debug.LogWarning("Anim Stopped PLaying..");
-		DestroyObject(_spawnedAnimObject);
+		DestroyObject(spawnedAnimObject);
 
 	}
 }

@@ -11,10 +11,10 @@ public abstract class AutoSingletonManager<T> : AutoSingletonManager where T : A
 	private static T _instance;
 
 	/// <summary>
-	/// The class constraint makes this reference equality, so a destroyed Unity object is not
-	/// treated as null.
+	/// The Object constraint makes this Unity's equality, so a destroyed Unity object is treated as
+	/// null.
 	/// </summary>
-	private static bool Compare<t>(t x, t y) where t : class
+	private static bool Compare<t>(t x, t y) where t : Object
 	{
 		return x == y;
 	}

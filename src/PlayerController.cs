@@ -126,6 +126,7 @@ public class PlayerController : MonoBehaviour
 		{
 			Time.timeScale += (1f / slowdownLength) * Time.unscaledDeltaTime;
 			Time.timeScale = Mathf.Clamp(Time.timeScale, 0f, 1f);
+			Time.fixedDeltaTime = Time.timeScale * .02f;
 		}
 	}
 

@@ -12,9 +12,9 @@ public class PlayerTest : MonoBehaviour {
 	}
 	
 	void Update () {
-		// GetKey is true every frame Space is held, so each held frame schedules another jump 0.2
+		// GetKeyDown is true only in the frame Space goes down, so each press schedules one jump 0.2
 		// s later.
-		if (Input.GetKey(KeyCode.Space) || Input.GetMouseButtonDown(0))
+		if (Input.GetKeyDown(KeyCode.Space) || Input.GetMouseButtonDown(0))
 		{
 			Utilities.RunLater(
 				() => { Jump(); }

@@ -162,6 +162,7 @@ public class JobTests : SceneTest
         Assert.Equal(-7.5f, body.velocity.x);
         Engine.Run(1.1f);
         Assert.Equal(1f, Time.timeScale);
+        Assert.Equal(0.02f, Time.fixedDeltaTime);
 
         Engine.Touch(ball, Obj("FryingPot"));
         Assert.Equal(RigidbodyConstraints2D.FreezePositionX, body.constraints);
@@ -415,8 +416,14 @@ public class JobTests : SceneTest
         var anim = Obj("StickAnim(Clone)");
         Assert.Equal(Obj("GameController").transform, anim.transform.parent);
         Assert.Equal(1.5f, anim.transform.position.y);
+        Engine.Run(0.5f);
+        Obj("Stick(Clone)").SendMessage("Spawn");
         Engine.Run(1.1f);
         Assert.Equal(0, Count("StickAnim(Clone)"));
+
+        // After the scene is gone, the singleton is made anew, not the destroyed one returned.
+        Engine.Reset();
+        Assert.True(AutoSingletonManager<GameController>.Instance != null);
     }
 
     [Fact]
@@ -445,10 +452,12 @@ public class JobTests : SceneTest
     public void Job21_TheTestBallTriggersAtOnceAndJumpsLater()
     {
         Start();
-        Key(KeyCode.Space);
+        Input.Press(KeyCode.Space);
+        Engine.Frame();
         Assert.Equal(new[] { "JumpTrigger" }, Get<Animator>("PlayerTest").Triggers);
         Assert.Equal(0f, Get<Rigidbody2D>("PlayerTest").velocity.y);
         Engine.Run(0.2f);
         Assert.Equal(8f, Get<Rigidbody2D>("PlayerTest").velocity.y);
+        Assert.Single(Get<Animator>("PlayerTest").Triggers);
     }
 }
