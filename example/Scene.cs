@@ -152,8 +152,8 @@ public static class Scene
         var services = Make("ServicesManager");
         Add<ServicesManager>(services, "textDebug", Label("SignInText", services));
         Add<AdManager>(Make("AdManager"), "IsAdReady", isAdReady);
-        var saveManager = Add<SaveManager>(Make("SaveManager"), "equippedCharacter", equippedCharacter, "soop.HighScore", highScore,
-            "soop.Gold", gold, "soop.OwnedCharacters", characters);
+        var saveManager = Add<SaveManager>(Make("SaveManager"), "equippedCharacter", equippedCharacter, "saveVariables.HighScore", highScore,
+            "saveVariables.Gold", gold, "saveVariables.OwnedCharacters", characters);
 
         var playerTest = Make("PlayerTest", null, "Untagged", 5, 0);
         Add<PlayerTest>(playerTest, "_animator", Add<Animator>(playerTest), "_rigidBody", Add<Rigidbody2D>(playerTest), "_jumpForce", 8f);

@@ -22,8 +22,8 @@ public class SaveManager : AutoSingletonManager<SaveManager>
 		public FloatVariable Gold;
 		public CharacterSave OwnedCharacters;
 	}
-	[SerializeField, FormerlySerializedAs("saveVariables")]
-	private SaveVariables soop;
+	[SerializeField, FormerlySerializedAs("soop")]
+	private SaveVariables saveVariables;
 
 	[Header("Viewing purposes only")]
 	[SerializeField] private SaveData saveData;
@@ -31,8 +31,8 @@ public class SaveManager : AutoSingletonManager<SaveManager>
 	public void SaveVariablesToPlayerPrefs()
 	{
 		// Values are cast to int, so any fraction of score or gold is dropped.
-		saveData.HighScore = (int)soop.HighScore.Value;
-		saveData.Gold = (int)soop.Gold.Value;
+		saveData.HighScore = (int)saveVariables.HighScore.Value;
+		saveData.Gold = (int)saveVariables.Gold.Value;
 
 		if (saveData.OwnedCharacters == null)
 		{
@@ -43,7 +43,7 @@ public class SaveManager : AutoSingletonManager<SaveManager>
 
 		// Ownership is stored only by list position, so reordering the character list reassigns
 		// saved flags.
-		foreach (var item in soop.OwnedCharacters.List)
+		foreach (var item in saveVariables.OwnedCharacters.List)
 		{
 			saveData.OwnedCharacters.Add(item.IsOwned);
 
@@ -70,17 +70,17 @@ public class SaveManager : AutoSingletonManager<SaveManager>
 		DontDestroyOnLoad(gameObject);
 		Load();
 
-		soop.Gold.SetValue(saveData.Gold);
-		soop.HighScore.SetValue(saveData.HighScore);
+		saveVariables.Gold.SetValue(saveData.Gold);
+		saveVariables.HighScore.SetValue(saveData.HighScore);
 
 		
 			if (saveData.OwnedCharacters != null)
 			{
 				// Bounded by both counts, so a save longer or shorter than the list never
 				// overruns. Extra characters keep the reset ownership.
-				for (int i = 0; i < soop.OwnedCharacters.List.Count && i < saveData.OwnedCharacters.Count; i++)
+				for (int i = 0; i < saveVariables.OwnedCharacters.List.Count && i < saveData.OwnedCharacters.Count; i++)
 				{
-					soop.OwnedCharacters.List[i].IsOwned = saveData.OwnedCharacters[i];
+					saveVariables.OwnedCharacters.List[i].IsOwned = saveData.OwnedCharacters[i];
 				}
 			}
 		
@@ -95,13 +95,13 @@ public class SaveManager : AutoSingletonManager<SaveManager>
 
 	public void Load()
 	{
-		soop.Gold.SetValue(0);
-		soop.HighScore.SetValue(0);
+		saveVariables.Gold.SetValue(0);
+		saveVariables.HighScore.SetValue(0);
 
 		// The character list needs at least one entry, and each load re-equips the first one.
-		equippedCharacter.SetValue(soop.OwnedCharacters.List[0].CharId);
+		equippedCharacter.SetValue(saveVariables.OwnedCharacters.List[0].CharId);
 
-		soop.OwnedCharacters.ResetOwnershipAndScore();
+		saveVariables.OwnedCharacters.ResetOwnershipAndScore();
 
 		if (PlayerPrefs.HasKey(savePrefsKey))
 		{
