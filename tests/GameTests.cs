@@ -8,12 +8,12 @@ using VoxelBusters.NativePlugins;
 using Xunit;
 
 /// <summary>
-/// One test for each job in JOBS.md, numbered as there.
+/// One test for each thing that the player or the scene does.
 /// </summary>
-public class JobTests : SceneTest
+public class GameTests : SceneTest
 {
     [Fact]
-    public void Job01_StartMenuIsHiddenAtAwakeThenShowsTheBest()
+    public void StartMenuIsHiddenAtAwakeThenShowsTheBest()
     {
         PlayerPrefs.SetString("save_02", "{\"HighScore\":7,\"Gold\":0,\"OwnedCharacters\":[true,false,false]}");
         Engine.Wake();
@@ -26,7 +26,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job02_StartSpawnsTheBallAndStartsPlayingASecondLater()
+    public void StartSpawnsTheBallAndStartsPlayingASecondLater()
     {
         Start();
         Asset<FloatVariable>("Score").SetValue(4);
@@ -48,7 +48,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job03_TheBallJumpsOnlyWhilePlayingAndOnThePlatform()
+    public void TheBallJumpsOnlyWhilePlayingAndOnThePlatform()
     {
         var ball = StartRun();
         var body = ball.GetComponent<Rigidbody2D>();
@@ -69,7 +69,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job04_SticksSpawnMoveAndAreCleared()
+    public void SticksSpawnMoveAndAreCleared()
     {
         Start();
         var spawnManager = Get<SpawnManager>("SpawnManager");
@@ -95,7 +95,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job05_ReachingALevelRestartsSpawningAtItsSpeed()
+    public void ReachingALevelRestartsSpawningAtItsSpeed()
     {
         Start();
         Asset<FloatVariable>("Score").SetValue(4);
@@ -109,7 +109,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job06_AStickLeavingTheScoreLineScores()
+    public void AStickLeavingTheScoreLineScores()
     {
         Start();
         var scoreManager = Get<ScoreManager>("ScoreLine");
@@ -126,7 +126,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job07_TheHudShowsScoreBestAndGoldAndQuitEnds()
+    public void TheHudShowsScoreBestAndGoldAndQuitEnds()
     {
         PlayerPrefs.SetString("save_02", "{\"HighScore\":1,\"Gold\":30,\"OwnedCharacters\":[true,false,false]}");
         Start();
@@ -142,7 +142,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job08_AStickHeadKillsTheBall()
+    public void AStickHeadKillsTheBall()
     {
         var ball = StartRun();
         var body = ball.GetComponent<Rigidbody2D>();
@@ -169,7 +169,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job08_TheDKeyTogglesImmortality()
+    public void TheDKeyTogglesImmortality()
     {
         var ball = StartRun();
         Engine.Run(1f);
@@ -187,7 +187,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job09_TheContinueOfferCountsDownAndCloses()
+    public void TheContinueOfferCountsDownAndCloses()
     {
         StartRun();
         var shown = new System.Collections.Generic.List<string>();
@@ -221,7 +221,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job10_AFinishedAdRespawnsTheBallAndASkippedOneGivesNothing()
+    public void AFinishedAdRespawnsTheBallAndASkippedOneGivesNothing()
     {
         var ball = StartRun();
         Asset<FloatVariable>("Score").SetValue(3);
@@ -248,7 +248,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job11_AdManagerFollowsTheServiceAndRunsTheRightCallback()
+    public void AdManagerFollowsTheServiceAndRunsTheRightCallback()
     {
         Start();
         Assert.True(Asset<BoolVariable>("IsAdReady").Value);
@@ -268,7 +268,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job12_TheItemShopOpensWithPricesAndGoesBack()
+    public void TheItemShopOpensWithPricesAndGoesBack()
     {
         Start();
         Obj("StartBox").SendMessage("ShopButton_OnClick");
@@ -284,7 +284,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job13_TheCharacterShopSellsAndEquips()
+    public void TheCharacterShopSellsAndEquips()
     {
         Start();
         Asset<FloatVariable>("Gold").SetValue(60);
@@ -323,7 +323,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job14_TheBallWearsTheEquippedCharacter()
+    public void TheBallWearsTheEquippedCharacter()
     {
         Start();
         Asset<StringVariable>("EquippedCharacter").SetValue("ninja");
@@ -332,7 +332,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job15_ProgressIsSavedAndLoadedAfterARestart()
+    public void ProgressIsSavedAndLoadedAfterARestart()
     {
         Start();
         Assert.Equal("{\"HighScore\":0,\"Gold\":0,\"OwnedCharacters\":null}", PlayerPrefs.GetString("save_02"));
@@ -353,7 +353,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job16_ItemsSpawnMoveWhileItemsMoveAndThePowerupHides()
+    public void ItemsSpawnMoveWhileItemsMoveAndThePowerupHides()
     {
         var spawner = Get<ItemSpawner>("ItemSpawner");
         spawner.MinSpawnTime = spawner.MaxSpawnTime = 1f;
@@ -380,7 +380,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job17_TheCameraFollowsTheBallAndLogsTheViewport()
+    public void TheCameraFollowsTheBallAndLogsTheViewport()
     {
         var log = new StringWriter();
         var output = System.Console.Out;
@@ -403,7 +403,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job18_EffectsAppearAndAreDestroyed()
+    public void EffectsAppearAndAreDestroyed()
     {
         Start();
         Engine.Touch(Tagged("BALL"), Obj("FryingPot"));
@@ -427,7 +427,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job19_SignInShowsTheUserOrTheError()
+    public void SignInShowsTheUserOrTheError()
     {
         Start();
         var services = Get<ServicesManager>("ServicesManager");
@@ -441,7 +441,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job20_AKickSendsTheBallUpAndRight()
+    public void AKickSendsTheBallUpAndRight()
     {
         var ball = StartRun();
         ball.SendMessage("KickTheBall");
@@ -449,7 +449,7 @@ public class JobTests : SceneTest
     }
 
     [Fact]
-    public void Job21_TheTestBallTriggersAtOnceAndJumpsLater()
+    public void TheTestBallTriggersAtOnceAndJumpsLater()
     {
         Start();
         Input.Press(KeyCode.Space);
